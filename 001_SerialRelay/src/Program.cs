@@ -11,7 +11,6 @@ namespace SerialRelay
         /// <returns>0 all fine 1 - bad.</returns>
         static int Main(string[] args)
         {
-            SerialRelayLib.SerialRelay relay = new SerialRelayLib.SerialRelay();
             int channel;
             if (args.Length == 0)
             {
@@ -23,6 +22,7 @@ namespace SerialRelay
                 Console.Error.WriteLine("Usage: SerialRelay [PORT Open|Close|Toggle|Momentary CHANNEL]");
                 return 1;
             }
+            SerialRelayLib.SerialRelay relay = new SerialRelayLib.SerialRelay();
             if (relay.Open(args[0]) == false)
             {
                 Console.Error.WriteLine(relay.LastError);
