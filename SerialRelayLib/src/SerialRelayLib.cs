@@ -30,11 +30,11 @@ namespace SerialRelayLib
         private SerialPort port = new SerialPort();
         private string _lastError = string.Empty;
         byte[] _sums = new byte[] { 0xAB, 0xAD, 0xAE, 0xAF, 0xB0, 0xAE, 0xAF, 0xB0, 0xB1, 0xAF, 0xB0, 0xB1, 0xB2, 0xB0, 0xB1, 0xB2, 0xB3 };
-        byte[] b = new byte[8];
+        byte[] frame = new byte[8];
 
         public SerialRelay()
         {
-            b[0] = 0x55; b[1] = 0x56; b[2] = 0x00; b[3] = 0x00; b[4] = 0x00; // Header
+            frame[0] = 0x55; frame[1] = 0x56; frame[2] = 0x00; frame[3] = 0x00; frame[4] = 0x00; // Header
         }
 
         /// <summary>
@@ -70,10 +70,10 @@ namespace SerialRelayLib
         {
             if (!port.IsOpen) return;
             if (channel < 1 || channel > 4) return;
-            b[5] = Convert.ToByte(channel);
-            b[6] = Convert.ToByte(command);
-            b[7] = 0xAB; b[7] += b[5]; b[7] += b[6];
-            port.Write(b, 0, 8);
+            frame[5] = Convert.ToByte(channel);
+            frame[6] = Convert.ToByte(command);
+            frame[7] = 0xAB; frame[7] += frame[5]; frame[7] += frame[6];
+            port.Write(frame, 0, 8);
         }
 
 
